@@ -1,0 +1,48 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Squares.Gameplay.Factory;
+
+using Squares.Gameplay;
+using Squares.Gameplay.Entities;
+using Squares.Gameplay.Entities.Devices;
+using Squares.Gameplay.Entities.DeviceTypes;
+using Squares.Helper;
+
+namespace Squares.Gameplay.Entities.Devices
+{
+    /// <summary>
+    /// OR gate: output c is hot when either input b or e exceeds 100.
+    /// </summary>
+    class GateOr : DeviceWire3Ways
+    {
+        public GateOr(Game game)
+            : base(game)
+        {
+            // Unlike GateAnd it loads its own texture and has no World constructor.
+            texture = game.Content.Load<Texture2D>("images/sheetDevices");
+            sourceRectangle = Device.sourcePlace(5, 2);
+            sourceItem = new Rectangle(222, 96, 18, 18);
+            HeatResistancy = 10000000000;
+            HeatCapacity = 0.000001f;
+            color = Color.White;
+            name = "Gate OR";
+        }
+
+        public override void Update(Input input)
+        {
+            base.Update(input);
+            if (b == null || e == null || c == null) return;
+
+            // Both inputs at exactly 100 count as off.
+            if (b.HeatTemperature > 100 || e.HeatTemperature > 100)
+            {
+                c.HeatTemperature = 0.1f / c.HeatCapacity;
+            }
+            else
+            {
+                c.HeatTemperature = -0.1f / c.HeatCapacity;
+            }
+            HeatResistancy = 10000000000;
+        }
+    }
+}

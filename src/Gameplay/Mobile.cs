@@ -1,0 +1,129 @@
+using Microsoft.Xna.Framework;
+using Squares.Gameplay.Entities.Devices;
+using Squares.Helper;
+using System;
+
+namespace Squares.Gameplay
+{
+	/// <summary>
+	/// entity with automated physics
+	/// </summary>
+	public class Mobile : Entity
+	{
+		/// <summary>
+		/// prędkość
+		/// </summary>
+		public Vector2 velocity;
+		/// <summary>
+		/// shoud be slowed by air flow
+		/// </summary>
+		public bool OnWaterLadderMode { get; protected set; }
+		/// <summary>
+		/// should accept gravity
+		/// </summary>
+		public bool stopGravity { get; set; }
+		protected float walkSpeed = 3f;
+		protected float jumpSpeed = 6f;
+		/// <summary>
+		/// is on the ground
+		/// </summary>
+		public bool OnGround
+		{
+			get;
+			protected set;
+		}
+
+		/// <summary>
+		/// physical entity
+		/// </summary>
+		/// <param name="world"></param>
+		public Mobile(World world)
+			:base(world)
+		{
+			this.updateOrder = 2;
+		}
+		/// <summary>
+		/// update
+		/// </summary>
+		/// <param name="input"></param>
+		public override void Update(Input input)
+		{
+			base.Update(input);
+
+			Move();
+		}
+		/// <summary>
+		/// fizyka
+		/// </summary>
+		protected virtual void Move()
+		{
+			bool wy = false;
+			OnGround = false;
+			int e;
+			SRectangle w;
+			// Slope height follows the horizontal offset: with the centre 10 pixels into a left
+			// slope, the floor is 10 pixels above the tile bottom.
+			if (TileFoot2.material.isLeftSlope)
+			{
+				e = place.Center.X - TileFoot2.place.Left;
+				if (place.Bottom > TileFoot2.place.Bottom - e)
+				{
+					place.Bottom = TileFoot2.place.Bottom - e;
+					velocity.Y = 0;
+					OnGround = true;
+					wy = true;
+				}
+			}
+			else if (TileFoot2.material.isRightSlope)
+			{
+				e = TileFoot2.place.Right - place.Center.X;
+				if (place.Bottom > TileFoot2.place.Bottom - e)
+				{
+					place.Bottom = TileFoot2.place.Bottom - e;
+					velocity.Y = 0;
+					OnGround = true;
+					wy = true;
+				}
+			}
+			// X moves before Y so that each axis's collision can be resolved separately; a slope
+			// landing skips the X push-out.
+			place.X += (int)Math.Round(velocity.X);
+			if (!wy)
+				if (world.CheckCollisions(this, out w))
+				{
+					velocity.X = 0;
+					if (place.Center.X < w.Center.X)
+						place.Right = w.Left;
+					else
+						place.Left = w.Right;
+				}
+			if (TileFoot.waterMass > 0.5)
+				OnWaterLadderMode = true;
+			// Standing in a tile more than half full of water caps the fall speed at 2 per frame.
+			if (OnWaterLadderMode)
+				if (velocity.Y > 2)
+					velocity.Y = 2;
+			place.Y += (int)Math.Round(velocity.Y);
+			if (world.CheckCollisions(this, out w))
+			{
+				velocity.Y = 0;
+				if (place.Center.Y < w.Center.Y)
+				{
+					place.Bottom = w.Top;
+					OnGround = true;
+				}
+				else
+				{
+					place.Top = w.Bottom;
+				}
+			}
+			// Ground friction halves horizontal speed every frame.
+			if (OnGround)
+				velocity.X /= 2f;
+			// Gravity is added after movement, so it takes effect the next frame; the water flag
+			// is reset for the next frame.
+			velocity += world.gravity;
+			OnWaterLadderMode = false;
+		}
+	}
+}

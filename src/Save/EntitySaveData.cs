@@ -1,0 +1,38 @@
+using System;
+using System.Reflection;
+using System.Collections.Generic;
+using Squares.Helper;
+using Squares.Gameplay;
+
+namespace Squares.Save
+{
+    /// <summary>
+    /// Saved form of an entity; it is rebuilt by calling its type's constructor that takes a World.
+    /// </summary>
+    [Serializable]
+    public class EntitySaveData
+    {
+        public List<object> data = new List<object>();
+        public string name;
+        public Type type;
+        public int hp;
+        public SVector position;
+        public int state;
+
+        void Load(World world)
+        {
+            // GetConstructor returns null if the type has no (World) constructor, so ci is not
+            // checked before it is invoked.
+            ConstructorInfo ci = type.GetConstructor(new Type[] { typeof(World) });
+            object o = ci.Invoke(new object[] { world });
+            Entity e = o as Entity;
+            // Types that are not entities are dropped without being added.
+            if (e == null)
+            {
+                return;
+            }
+            e.Load(this);
+            world.entities.Add(e);
+        }
+    }
+}

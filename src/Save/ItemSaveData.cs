@@ -1,0 +1,11 @@
+using System;
+
+namespace Squares.Save
+{
+    [Serializable]
+    public class ItemSaveData
+    {
+        public string name;
+        public int stack;
+    }
+}
