@@ -5,13 +5,13 @@ namespace Squares
 
     static class Heat
     {
-       public static Microsoft.Xna.Framework.Graphics.Color TemperatureColor(float temperature)
+       public static Microsoft.Xna.Framework.Color TemperatureColor(float temperature)
         {
             if (temperature > 0)
             {
-                return new Microsoft.Xna.Framework.Graphics.Color(1, 0, 0, temperature / 100);
+                return new Microsoft.Xna.Framework.Color(1, 0, 0, temperature / 100);
             }
-            return new Microsoft.Xna.Framework.Graphics.Color(0,0,1, -temperature / 100);
+            return new Microsoft.Xna.Framework.Color(0,0,1, -temperature / 100);
         }
 
        /// <summary>
@@ -28,7 +28,7 @@ namespace Squares
            b.HeatTemperature += flow * ratio; 
        }
 
-       public static Microsoft.Xna.Framework.Graphics.Color TemperatureColorNonAlpha(float temperature)
+       public static Microsoft.Xna.Framework.Color TemperatureColorNonAlpha(float temperature)
        {
            if (temperature > 0)
            {

@@ -7,6 +7,7 @@ using Squares.Save;
 using Squares.Gameplay.Entities.Devices;
 using Squares.Gameplay.Factory;
 using Squares.Gameplay.Map;
+using DirectionalLight = Squares.Gameplay.Entities.Devices.DirectionalLight;
 
 namespace Squares.Gameplay
 {
@@ -636,7 +637,7 @@ namespace Squares.Gameplay
                     if (current.CurrentLight != 10)
                     {
                         cam.Draw(null, new SRectangle(i * tileSize, j * tileSize,
-                            tileSize, tileSize), new Color(0, 0, 0, current.CurrentLight));
+                            tileSize, tileSize), new Color(0, 0, 0, (int)current.CurrentLight));
                     }
                 }
             }

@@ -49,7 +49,7 @@ namespace Squares.Gameplay
             foreach (LightSource lightSource in lightSources)
             {
                 // The sun only lights from the top when its tile is on row 0.
-                if (lightSource.Type == LightType.Sun)
+                if (lightSource.Type == LightType.Directional)
                     if (lightSource.tile.y == 0)
                         LightFromTop(left, right, top, bottom);
                    

@@ -222,7 +222,7 @@ namespace Squares.Gameplay
             }
 
             // TransparentBlack means "keep the current background".
-            if (material.colorBackground != Color.TransparentBlack)
+            if (material.colorBackground != Color.Transparent)
                 colorBackground = material.colorBackground;
 
             this.material = material;

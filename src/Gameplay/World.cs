@@ -345,7 +345,6 @@ namespace Squares.Gameplay
         {
             //gpu memory devices
             var g = Game.GraphicsDevice;
-            var d = g.DepthStencilBuffer;
 
             //scale up png
             int s = 4;
@@ -364,8 +363,8 @@ namespace Squares.Gameplay
 
             //rendering entities
             var r = Camera.CreateRenderTarget2D(g, grid.width * tileSize, grid.height * tileSize, 0, SurfaceFormat.Color);
-            g.DepthStencilBuffer = Camera.CreateDepthStencil(r);
-            g.SetRenderTarget(0, r);
+            g.SetRenderTarget(r);
+            g.Clear(Color.Transparent);
 
             c.Begin();
             foreach (Entity e in entities)
@@ -373,11 +372,10 @@ namespace Squares.Gameplay
             c.End();
 
             //render tiles
-            g.DepthStencilBuffer = Camera.CreateDepthStencil(t);
-            g.SetRenderTarget(0, null);
-            var t2 = r.GetTexture();
+            g.SetRenderTarget(null);
+            var t2 = r;
 
-            g.SetRenderTarget(0, t);
+            g.SetRenderTarget(t);
             c.Begin();
             c.Draw(null, c.Viewport, Color.SkyBlue);
 
@@ -408,17 +406,17 @@ namespace Squares.Gameplay
                     var b = grid[i, j];
                     c.Draw(null, 
                         new SRectangle(i * s, j * s, s, s),  
-                        new Color(0, 0, 0, b.CurrentLight));
+                        new Color(0, 0, 0, (int)b.CurrentLight));
                 }
             }
 
             
             c.End();
-            g.SetRenderTarget(0, null);
-            // Restores the original depth buffer and back buffer before saving the image.
-            g.DepthStencilBuffer = d;
+            g.SetRenderTarget(null);
+            // Restores the back buffer before saving the image.
             //png
-            t.GetTexture().Save("map.png", ImageFileFormat.Png);
+            using (var f = System.IO.File.Create("map.png"))
+                t.SaveAsPng(f, t.Width, t.Height);
             c.Focus = cameraFocus;
         }
 

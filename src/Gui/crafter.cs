@@ -14,7 +14,7 @@ namespace Squares.Gui
     {
         InventoryBar bar;
         InventoryBar result;
-        Factory.Materials material;
+        Gameplay.Factory.Materials material;
         int size;
         World world;
         Inventory inv;

@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 using Squares.Gameplay.Items;
-using Squares.Gameplay.Entities.DeviceTypes;
 using Microsoft.Xna.Framework.Content;
 using Squares.Gameplay.Entities.Devices;
 

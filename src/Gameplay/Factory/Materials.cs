@@ -142,7 +142,7 @@ namespace Squares.Gameplay.Factory
         private Material baseMaterial()
         {
             Material material = new Material();
-            material.textureColor = Color.TransparentWhite;
+            material.textureColor = Color.Transparent;
             material.isBackground = true;
             material.name = "Air";
             return material;
@@ -161,7 +161,7 @@ namespace Squares.Gameplay.Factory
         {
             return new Material()
             {
-                textureColor = Color.TransparentWhite,
+                textureColor = Color.Transparent,
                 isBackground = true,
                 airFlow = true,
                 isMineable = false,
@@ -175,7 +175,7 @@ namespace Squares.Gameplay.Factory
         {
             Material material = new Material();
             material.hp = 50;
-            material.textureColor = Color.TransparentWhite;
+            material.textureColor = Color.Transparent;
             material.isBackground = false;
             material.airFlow = true;
 
@@ -223,7 +223,7 @@ namespace Squares.Gameplay.Factory
 
             material.isMineable = false;
             material.isOpaque = false;
-            material.textureColor = Color.TransparentBlack;
+            material.textureColor = Color.Transparent;
             material.heatResistancy = 0;
             material.heatCapacity = 10000000000;
             material.name = "Adminium 2";

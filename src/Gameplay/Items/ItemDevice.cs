@@ -25,7 +25,7 @@ namespace Squares.Gameplay.Items
 
             this.texture = device.texture;
             this.sourceRectangle = new Microsoft.Xna.Framework.Rectangle(85, 127, 40, 40);
-            this.color = Microsoft.Xna.Framework.Graphics.Color.White;
+            this.color = Microsoft.Xna.Framework.Color.White;
         }
 
         public override bool ItemActionR(Tile c)
@@ -42,7 +42,7 @@ namespace Squares.Gameplay.Items
             this.device.Draw(c, place);
         }
 
-        public override bool Compare(Items.Item item)
+        public override bool Compare(Item item)
         {
             var device = item as ItemDevice;
             if (device == null)

@@ -21,7 +21,7 @@ namespace Squares.Gameplay.Entities.Devices
         {            
 			sourceRectangle = new Microsoft.Xna.Framework.Rectangle(43, 169, 40, 40);
 			coverSource = new Rectangle(1, 169, 40, 12);
-			color = Microsoft.Xna.Framework.Graphics.Color.White;
+			color = Microsoft.Xna.Framework.Color.White;
 			name = "Chest";
 			texture = world.Game.Content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("images/sheetDevices");
         }
@@ -47,7 +47,7 @@ namespace Squares.Gameplay.Entities.Devices
 			texture = game.Content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("images/sheetDevices");
 			sourceRectangle = new Microsoft.Xna.Framework.Rectangle(43, 169, 40, 40);
 			coverSource = new Rectangle(1, 169, 40, 12);
-			color = Microsoft.Xna.Framework.Graphics.Color.White;
+			color = Microsoft.Xna.Framework.Color.White;
 			name = "Chest";
         }
 

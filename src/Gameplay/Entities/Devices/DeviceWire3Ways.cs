@@ -22,7 +22,7 @@ namespace Squares.Gameplay.Entities.Devices
 		{
 			HeatCapacity = 10f;
 			HeatResistancy = 10000000000;
-			color = Microsoft.Xna.Framework.Graphics.Color.White;
+			color = Microsoft.Xna.Framework.Color.White;
 		}
 		/// <summary>
 		/// przewodnik ciepła
@@ -33,7 +33,7 @@ namespace Squares.Gameplay.Entities.Devices
 		{
 			HeatCapacity = 10f;
 			HeatResistancy = 10000000000;
-			color = Microsoft.Xna.Framework.Graphics.Color.White;
+			color = Microsoft.Xna.Framework.Color.White;
 		}
 
 		protected Heatable b;

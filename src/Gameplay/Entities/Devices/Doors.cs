@@ -15,7 +15,7 @@ namespace Squares.Gameplay.Entities.Devices
 
             this.name = "Doors";
             this.sourceRectangle = new Microsoft.Xna.Framework.Rectangle(337, 43, 40, 80);
-            this.color = Microsoft.Xna.Framework.Graphics.Color.Red;
+            this.color = Microsoft.Xna.Framework.Color.Red;
         }
 
         public Doors(Microsoft.Xna.Framework.Game game)
@@ -27,7 +27,7 @@ namespace Squares.Gameplay.Entities.Devices
 
             this.name = "Doors";
             this.sourceRectangle = new Microsoft.Xna.Framework.Rectangle(337, 43, 40, 80);
-            this.color = Microsoft.Xna.Framework.Graphics.Color.Red;
+            this.color = Microsoft.Xna.Framework.Color.Red;
         }
 
         protected override bool Unpack()

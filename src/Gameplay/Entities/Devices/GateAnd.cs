@@ -5,7 +5,6 @@ using Squares.Gameplay.Factory;
 using Squares.Gameplay;
 using Squares.Gameplay.Entities;
 using Squares.Gameplay.Entities.Devices;
-using Squares.Gameplay.Entities.DeviceTypes;
 using Squares.Helper;
 
 namespace Squares.Gameplay.Entities.Devices

@@ -9,7 +9,7 @@ namespace Squares.Gameplay.Entities.Devices
 		public Pipe(World world)
 			: base(world)
 		{
-			color = Microsoft.Xna.Framework.Graphics.Color.Gold;
+			color = Microsoft.Xna.Framework.Color.Gold;
 			HeatCapacity = 5;
 			HeatResistancy = -1000;
 			name = "Pipe";
@@ -32,7 +32,7 @@ namespace Squares.Gameplay.Entities.Devices
 		public Pipe(Microsoft.Xna.Framework.Game game)
 			: base(game)
 		{
-			color = Microsoft.Xna.Framework.Graphics.Color.Gold;
+			color = Microsoft.Xna.Framework.Color.Gold;
 			HeatCapacity = 5;
 			HeatResistancy = -1000;
 			name = "Pipe";

@@ -17,7 +17,7 @@ namespace Squares.Gameplay.Entities.Devices
         {
             texture = game.Content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("images/sheetDevices");
 			sourceRectangle = new Microsoft.Xna.Framework.Rectangle(85, 169, 80, 40);
-			color = Microsoft.Xna.Framework.Graphics.Color.White;
+			color = Microsoft.Xna.Framework.Color.White;
 			name = "Table";
         }
 

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Squares.Gameplay;
 using Squares.Gameplay.Entities;
 using Squares.Gameplay.Entities.Devices;
-using Squares.Gameplay.Entities.DeviceTypes;
 using Squares.Gameplay.Factory;
 using Squares.Helper;
 

@@ -9,7 +9,7 @@ namespace Squares.Gameplay.Entities.Devices
         {
             this.HeatCapacity = 0.000001f;
             this.HeatResistancy = 0f;
-            this.color = Microsoft.Xna.Framework.Graphics.Color.Blue;
+            this.color = Microsoft.Xna.Framework.Color.Blue;
             this.sourceRectangle = Device.sourcePlace(7, 2);
             this.mode = 0;
             this.name = "Water detector";
@@ -56,7 +56,7 @@ namespace Squares.Gameplay.Entities.Devices
         {
             this.HeatCapacity = 0.000001f;
             this.HeatResistancy = 0f;
-            this.color = Microsoft.Xna.Framework.Graphics.Color.White;
+            this.color = Microsoft.Xna.Framework.Color.White;
             this.sourceRectangle = Device.sourcePlace(7, 2);
             this.mode = 0;
             this.name = "Water detector";

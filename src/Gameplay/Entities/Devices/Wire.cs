@@ -21,7 +21,7 @@ namespace Squares.Gameplay.Entities.Devices
 			// once.
 			HeatCapacity = 1E-06f;
 			HeatResistancy = -100;
-			color = Microsoft.Xna.Framework.Graphics.Color.White;
+			color = Microsoft.Xna.Framework.Color.White;
 			sourceRectangle = sourceI;
 			name = "Wire";
 		}
@@ -43,7 +43,7 @@ namespace Squares.Gameplay.Entities.Devices
 			updateOrder = 0;
 			HeatCapacity = 1E-06f;
 			HeatResistancy = -100;
-			color = Microsoft.Xna.Framework.Graphics.Color.White;
+			color = Microsoft.Xna.Framework.Color.White;
 			sourceRectangle = sourceI;
 			name = "Wire";
 		}
