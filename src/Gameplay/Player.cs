@@ -212,7 +212,12 @@ namespace Squares.Gameplay
 
         protected override void Move()
         {
+            var oldPosition = this.place.Position;
             base.Move();
+            if (!oldPosition.Equals(this.place.Position) && this.Moved != null)
+            {
+                this.Moved(this, EventArgs.Empty);
+            }
         }
 
         public override void Draw(Camera camera)

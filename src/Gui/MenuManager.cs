@@ -74,8 +74,12 @@ namespace Squares.Gui
                 new Button(menu, "Fullscreen: Disabled", () =>
                 {
                 });
-                new Button(menu, "Extra items: Disabled", () =>
+                Button extraItems = null;
+                extraItems = new Button(menu, "Extra items: Disabled", () =>
                 {
+                    var options = this.Game.Services.GetService(typeof(Squares.Helper.Options)) as Squares.Helper.Options;
+                    options.GiveTestItems = !options.GiveTestItems;
+                    extraItems.Text = "Extra items: " + (options.GiveTestItems ? "Enabled" : "Disabled");
                 });
                 new Button(menu, "Show temperature: Disabled", () =>
                 {

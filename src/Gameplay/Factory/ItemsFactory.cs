@@ -257,7 +257,7 @@ namespace Squares.Gameplay.Factory
             get
             {
                 return new ItemDevice(new Doors(Game),
-                    "StickStickStickStickGlassStickStickGlassStick", 1);
+                    "StickStickStick#StickGlassStick#StickGlassStick", 1);
             }
         }
         public Item Lever
@@ -265,7 +265,7 @@ namespace Squares.Gameplay.Factory
             get
             {
                 return new ItemDevice(new BinaryLever(Game),
-                    "Stick#HeatWire", 1);
+                    "Stick#Wire", 1);
             }
         }
         public Item Transistor
@@ -297,7 +297,7 @@ namespace Squares.Gameplay.Factory
             get
             {
                 return new ItemDevice(new Fridge(Game), 
-                    "HeatPipeGlassHeatPipe", 1);
+                    "PipeGlassPipe", 1);
             }
         }
         public Item GateOr
@@ -312,7 +312,7 @@ namespace Squares.Gameplay.Factory
             get
             {
                 return new ItemDevice(new Cross(Game), 
-                    "nullPipenull#PipePipePipe#nullPipenull#", 6);
+                    "nullPipenull#PipePipePipe#nullPipenull", 6);
 
             }
         }
