@@ -253,7 +253,7 @@ namespace Squares.Gameplay
 			data.name = this.name;
 			data.hp = Hp;
 			data.position = this.place.Position;
-			data.type = this.GetType();
+			data.type = this.GetType().FullName;
 			return data;
 		}
 	}

@@ -99,7 +99,7 @@ namespace Squares.Gameplay
 
             DefaultLight = 235 < material.light ? (byte)235 : material.light;
             CurrentLight = DefaultLight;
-            colorBackground = save.backgroundColor;
+            colorBackground = new Color(save.backgroundColor);
         }
 
         public TileSaveData Save()
@@ -108,7 +108,7 @@ namespace Squares.Gameplay
             save.hp = hp;
             save.material = material.name;
             save.temperature = HeatTemperature;
-            save.backgroundColor = colorBackground;
+            save.backgroundColor = colorBackground.PackedValue;
             save.onfire = onFire;
 
             save.x = x;

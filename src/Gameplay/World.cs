@@ -113,7 +113,7 @@ namespace Squares.Gameplay
             {
                 // Each saved entity type needs a public constructor taking a single World
                 // argument.
-                var c = e.type.GetConstructor(new System.Type[]{this.GetType()});
+                var c = System.Type.GetType(e.type).GetConstructor(new System.Type[]{this.GetType()});
                 en = c.Invoke(new object[]{this}) as Entity;
                 en.Load(e);
                 

@@ -14,7 +14,7 @@ namespace Squares.Save
     {
         public List<object> data = new List<object>();
         public string name;
-        public Type type;
+        public string type;
         public int hp;
         public SVector position;
         public int state;
@@ -23,7 +23,7 @@ namespace Squares.Save
         {
             // GetConstructor returns null if the type has no (World) constructor, so ci is not
             // checked before it is invoked.
-            ConstructorInfo ci = type.GetConstructor(new Type[] { typeof(World) });
+            ConstructorInfo ci = Type.GetType(type).GetConstructor(new Type[] { typeof(World) });
             object o = ci.Invoke(new object[] { world });
             Entity e = o as Entity;
             // Types that are not entities are dropped without being added.

@@ -18,7 +18,7 @@ namespace Squares.Save
 
         public float temperature;
 
-        public Color backgroundColor;
+        public uint backgroundColor;
 
         public bool onfire;
     }

@@ -14,10 +14,21 @@ namespace Squares.Gameplay.Entities.Devices
     /// </summary>
     class GateOr : DeviceWire3Ways
     {
+        public GateOr(World world)
+            : base(world)
+        {
+            sourceRectangle = Device.sourcePlace(5, 2);
+            sourceItem = new Rectangle(222, 96, 18, 18);
+            HeatResistancy = 10000000000;
+            HeatCapacity = 0.000001f;
+            color = Color.White;
+            name = "Gate OR";
+        }
+
         public GateOr(Game game)
             : base(game)
         {
-            // Unlike GateAnd it loads its own texture and has no World constructor.
+            // Unlike GateAnd it loads its own texture.
             texture = game.Content.Load<Texture2D>("images/sheetDevices");
             sourceRectangle = Device.sourcePlace(5, 2);
             sourceItem = new Rectangle(222, 96, 18, 18);

@@ -12,6 +12,14 @@ namespace Squares.Gameplay.Entities.Devices
 	/// </summary>
 	class Table : Device
 	{		
+		public Table(World world)
+            : base(world)
+        {
+			sourceRectangle = new Microsoft.Xna.Framework.Rectangle(85, 169, 80, 40);
+			color = Microsoft.Xna.Framework.Color.White;
+			name = "Table";
+        }
+
 		public Table(Microsoft.Xna.Framework.Game game)
             : base(game)
         {

@@ -1,0 +1,72 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Squares.Gameplay;
+using Squares.Gameplay.Entities.Devices;
+using Squares.Helper;
+using Xunit;
+
+namespace Squares.Tests
+{
+    [Collection("Game")]
+    public class SaveTests
+    {
+        GameFixture game;
+
+        public SaveTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        [Fact]
+        public void SaveAndLoadBringBackTilesInventoryAndDevices()
+        {
+            game.Menu("New world");
+            var world = game.Worlds.World;
+            var grid = world.grid;
+            var floor = grid.GetFloorLevel(10);
+            world.items.Chest.ItemActionR(grid[10, floor]);
+            world.items.Table.ItemActionR(grid[12, floor]);
+            world.items.GateOr.ItemActionR(grid[15, floor]);
+            grid[20, floor + 1].material = world.materials.Glass;
+            world.player.inventory.Add(world.materials.Wool.ToItem(), 7);
+            game.Frame(SVector.Zero);
+            var chest = (Chest)grid[10, floor].device;
+            Inventory(chest).Add(world.materials.Iron.ToItem(), 3);
+
+            game.Menu("Save game");
+            Assert.True(File.Exists("world.save"));
+            game.Menu("Load game");
+
+            var loaded = game.Worlds.World;
+            Assert.NotSame(world, loaded);
+            Assert.Equal(grid.Tiles.Cast<Tile>().Select(t => t.material.name), loaded.grid.Tiles.Cast<Tile>().Select(t => t.material.name));
+            Assert.Equal(7, loaded.player.inventory[2].stack);
+            Assert.Equal("Wool", loaded.player.inventory[2].name);
+            Assert.Equal("Iron", Inventory((Chest)loaded.grid[10, floor].device)[0].name);
+            Assert.IsType<Table>(loaded.grid[12, floor].device);
+            Assert.IsType<GateOr>(loaded.grid[15, floor].device);
+        }
+
+        [Fact]
+        public void GenerateMinimapWritesPngOfWorldSize()
+        {
+            game.Menu("New world");
+            File.Delete("map.png");
+            game.Menu("Generate minimap");
+
+            var grid = game.Worlds.World.grid;
+            using (var png = File.OpenRead("map.png"))
+            {
+                var texture = Microsoft.Xna.Framework.Graphics.Texture2D.FromStream(game.Game.GraphicsDevice, png);
+                Assert.Equal(grid.width * 4, texture.Width);
+                Assert.Equal(grid.height * 4, texture.Height);
+            }
+        }
+
+        static Inventory Inventory(Chest chest)
+        {
+            return (Inventory)typeof(Chest).GetField("inventory", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chest);
+        }
+    }
+}
