@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using Microsoft.Xna.Framework.Input;
 using Squares.Helper;
 using Squares.Helper.Widgets;
@@ -38,19 +39,25 @@ namespace Squares.Tests
             game.Menu("New world");
             var inventory = game.Worlds.World.player.inventory;
             var flints = inventory[0];
-            // The hotbar's lower right corner is 10 pixels in from the window's: slot k is at
-            // 262 + 44k.
-            var from = new SVector(282, 566);
-            var to = new SVector(282 + 44 * 5, 566);
 
-            game.Frame(from, left: true);
-            game.Frame(to, left: true);
+            game.Frame(GameFixture.Hotbar(0), left: true);
+            game.Frame(GameFixture.Hotbar(5), left: true);
             Assert.NotNull(game.Input.Drag);
-            game.Frame(to);
+            game.Frame(GameFixture.Hotbar(5));
 
             Assert.Null(game.Input.Drag);
             Assert.Null(inventory[0]);
             Assert.Same(flints, inventory[5]);
+        }
+
+        [Fact]
+        public void QuitExitsTheGame()
+        {
+            var shouldExit = typeof(Microsoft.Xna.Framework.Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance);
+            game.Menu("Quit");
+            Assert.True((bool)shouldExit.GetValue(game.Game));
+            // The game goes on for the other tests.
+            shouldExit.SetValue(game.Game, false);
         }
 
         [Fact]
