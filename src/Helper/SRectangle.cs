@@ -51,7 +51,6 @@ namespace Squares.Helper
         public SVector UpperLeft
         {
             get { return Position; }
-            set { Position = value; }
         }
 
         public SVector UpperRight
