@@ -66,6 +66,11 @@ namespace Squares.Helper
             return new Rectangle(place.X + Focus.X, place.Y + Focus.Y, place.Width, place.Height);
         }
 
+        private Vector2 ToScreen(SVector position)
+        {
+            return new Vector2(position.X + Focus.X, position.Y + Focus.Y);
+        }
+
         public void Draw(Texture2D texture, SRectangle place, Color color)
         {
             batch.Draw(texture ?? white, ToScreen(place), color);
@@ -90,36 +95,32 @@ namespace Squares.Helper
 
         public void Draw(Texture2D texture, SVector position, Rectangle source, Color color, SVector origin, float rotation, SpriteEffects effects = SpriteEffects.None)
         {
-            Vector2 p = new Vector2(position.X + Focus.X, position.Y + Focus.Y);
             Vector2 o = new Vector2(origin.X, origin.Y);
             if (texture == null)
             {
                 Vector2 size = new Vector2(source.Width, source.Height);
-                batch.Draw(white, p, null, color, rotation, o / size, size, effects, 0);
+                batch.Draw(white, ToScreen(position), null, color, rotation, o / size, size, effects, 0);
             }
             else
-                batch.Draw(texture, p, source, color, rotation, o, 1f, effects, 0);
+                batch.Draw(texture, ToScreen(position), source, color, rotation, o, 1f, effects, 0);
         }
 
         /// <summary>
-        /// White text in fonts/baseFont.
+        /// White text in fonts/baseFont; null text draws nothing.
         /// </summary>
         public void DrawString(string text, SVector position)
         {
-            DrawString(text, position, Color.White, Color.Transparent, font);
+            if (text != null)
+                batch.DrawString(font, text, ToScreen(position), Color.White);
         }
 
         /// <summary>
-        /// Text with a shadow one pixel down and right; null text draws nothing.
+        /// Text with a shadow one pixel down and right.
         /// </summary>
         public void DrawString(string text, SVector position, Color color, Color shadow, SpriteFont font)
         {
-            if (text == null)
-                return;
-
-            Vector2 p = new Vector2(position.X + Focus.X, position.Y + Focus.Y);
-            batch.DrawString(font, text, p + Vector2.One, shadow);
-            batch.DrawString(font, text, p, color);
+            batch.DrawString(font, text, ToScreen(position) + Vector2.One, shadow);
+            batch.DrawString(font, text, ToScreen(position), color);
         }
 
         /// <summary>
