@@ -28,6 +28,9 @@ namespace Squares.Tests
             world.items.Chest.ItemActionR(grid[10, floor]);
             world.items.Table.ItemActionR(grid[12, floor]);
             world.items.GateOr.ItemActionR(grid[15, floor]);
+            int x = world.player.TileCenter.x + 3, y = grid.GetFloorLevel(x) + 3;
+            grid[x, y].material = world.materials.Air;
+            world.items.Torch.ItemActionR(grid[x, y]);
             grid[20, floor + 1].material = world.materials.Glass;
             world.player.inventory.Add(world.materials.Wool.ToItem(), 7);
             game.Frame(SVector.Zero);
@@ -45,6 +48,9 @@ namespace Squares.Tests
             Assert.Equal("Wool", loaded.player.inventory[2].name);
             Assert.Equal("Iron", Inventory((Chest)loaded.grid[10, floor].device)[0].name);
             Assert.IsType<Table>(loaded.grid[12, floor].device);
+            Assert.Same(loaded.grid[12, floor].device, loaded.grid[13, floor].device);
+            game.Frame(SVector.Zero);
+            Assert.Equal(50, loaded.grid[x, y].CurrentLight);
             Assert.IsType<GateOr>(loaded.grid[15, floor].device);
         }
 

@@ -175,6 +175,7 @@ namespace Squares.Gameplay.Entities.Devices
 			tile = world.grid[p.X, p.Y];
 			tile.device = this;
 			place = tile.placeMax;
+			Unpack();
 			// Base.Load runs last, so its Hp assignment can already see tile when Die or Pack is
 			// triggered.
 			base.Load(save);

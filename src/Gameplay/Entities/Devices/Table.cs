@@ -69,11 +69,8 @@ namespace Squares.Gameplay.Entities.Devices
 					crafter.Unpack(world, place.Center);
 					crafter.Remove();
 					crafter = null;
+					world.player.Moved -= new EventHandler(player_Moved);
 				}
-				
-				// Runs on every close, even if the crafter was never open; removing a handler that
-				// was never added does nothing.
-				world.player.Moved -= new EventHandler(player_Moved);
 			}
 			if (state == 1)
 			{
