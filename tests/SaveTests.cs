@@ -32,10 +32,17 @@ namespace Squares.Tests
             grid[x, y].material = world.materials.Air;
             world.items.Torch.ItemActionR(grid[x, y]);
             grid[20, floor + 1].material = world.materials.Glass;
+            int door = grid.GetFloorLevel(17), detector = grid.GetFloorLevel(18);
+            world.items.Doors.ItemActionR(grid[17, door]);
+            grid[17, door].device.OnClickedR();
+            world.items.HeatDetector.ItemActionR(grid[18, detector]);
+            grid[18, detector].device.OnClickedR();
+            grid[18, detector].device.OnClickedR();
             world.player.inventory.Add(world.materials.Wool.ToItem(), 7);
             game.Frame(SVector.Zero);
             var chest = (Chest)grid[10, floor].device;
-            Inventory(chest).Add(world.materials.Iron.ToItem(), 3);
+            ((Inventory)Field(chest, "inventory")).Add(world.materials.Iron.ToItem(), 3);
+            chest.OnClickedR();
 
             game.Menu("Save game");
             Assert.True(File.Exists("world.save"));
@@ -46,12 +53,20 @@ namespace Squares.Tests
             Assert.Equal(grid.Tiles.Cast<Tile>().Select(t => t.material.name), loaded.grid.Tiles.Cast<Tile>().Select(t => t.material.name));
             Assert.Equal(7, loaded.player.inventory[2].stack);
             Assert.Equal("Wool", loaded.player.inventory[2].name);
-            Assert.Equal("Iron", Inventory((Chest)loaded.grid[10, floor].device)[0].name);
+            var loadedChest = loaded.grid[10, floor].device;
+            Assert.Equal("Iron", ((Inventory)Field(loadedChest, "inventory"))[0].name);
+            Assert.Same(Field(loadedChest, "inventory"), Field(Field(loadedChest, "bar"), "inventory"));
+            // Both chests close, as their bars would stay on the World widget for the tests that follow.
+            chest.OnClickedR();
+            loadedChest.OnClickedR();
             Assert.IsType<Table>(loaded.grid[12, floor].device);
             Assert.Same(loaded.grid[12, floor].device, loaded.grid[13, floor].device);
             game.Frame(SVector.Zero);
             Assert.Equal(50, loaded.grid[x, y].CurrentLight);
             Assert.IsType<GateOr>(loaded.grid[15, floor].device);
+            Assert.Equal("Glass", loaded.grid[17, door - 1].material.name);
+            Assert.Same(loaded.grid[17, door].device, loaded.grid[17, door - 1].device);
+            Assert.Equal("device Heat detector(500)", loaded.grid[18, detector].device.ToString());
         }
 
         [Fact]
@@ -70,9 +85,9 @@ namespace Squares.Tests
             }
         }
 
-        static Inventory Inventory(Chest chest)
+        static object Field(object o, string name)
         {
-            return (Inventory)typeof(Chest).GetField("inventory", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chest);
+            return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
     }
 }

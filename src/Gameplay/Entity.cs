@@ -252,6 +252,7 @@ namespace Squares.Gameplay
 			EntitySaveData data = new EntitySaveData();
 			data.name = this.name;
 			data.hp = Hp;
+			data.state = state;
 			data.position = this.place.Position;
 			data.type = this.GetType().FullName;
 			return data;

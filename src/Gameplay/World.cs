@@ -426,8 +426,11 @@ namespace Squares.Gameplay
 
             s.grid = grid.Save();
 
+            // The player goes first, so it is loaded before the devices whose Refresh hooks it.
+            s.entities.Add(player.Save());
             foreach (Entity e in entities)
-                s.entities.Add(e.Save());
+                if (e != player)
+                    s.entities.Add(e.Save());
 
             return s;
         }

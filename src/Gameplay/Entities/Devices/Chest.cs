@@ -28,8 +28,11 @@ namespace Squares.Gameplay.Entities.Devices
 		public override void Load(Save.EntitySaveData save)
 		{
 			base.Load(save);
-			// data[1] is the inventory written by Save after the tile coordinates.
-			inventory = new Inventory(world, save.data[1] as Save.InventorySaveData);
+			// data[1] is the inventory written by Save after the tile coordinates. Its items go
+			// into the inventory that Unpack made, which the bar of a chest saved open shows.
+			var saved = new Inventory(world, save.data[1] as Save.InventorySaveData);
+			for (int i = 0; i < saved.Count; i++)
+				inventory[i] = saved[i];
 		}
 		public override Save.EntitySaveData Save()
 		{

@@ -176,6 +176,10 @@ namespace Squares.Gameplay.Entities.Devices
 			tile.device = this;
 			place = tile.placeMax;
 			Unpack();
+			// The saved state is applied after Unpack, as a right click applies it, so that a closed
+			// Doors' own upper tile does not fail its placement check.
+			state = save.state;
+			Refresh();
 			// Base.Load runs last, so its Hp assignment can already see tile when Die or Pack is
 			// triggered.
 			base.Load(save);
