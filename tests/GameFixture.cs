@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework.Input;
 using Squares.Gameplay;
 using Squares.Gameplay.Entities.Devices;
@@ -114,6 +115,14 @@ namespace Squares.Tests
         public static SVector Hotbar(int slot)
         {
             return new SVector(282 + 44 * slot, 566);
+        }
+
+        /// <summary>
+        /// A private field's value, read by name from the object's own type.
+        /// </summary>
+        public static object Field(object o, string name)
+        {
+            return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
         public Device Place(Item item, int x, int y)

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework.Input;
 using Squares.Gameplay;
 using Squares.Gameplay.Entities.Devices;
@@ -131,7 +130,7 @@ namespace Squares.Tests
             Assert.Equal(0, inventory.index);
 
             var hud = game.Worlds.GetChild("World hud");
-            var big = (Widget)typeof(PlayerHud).GetField("invBig", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(hud);
+            var big = (Widget)GameFixture.Field(hud, "invBig");
             game.Click(new SVector(232, 566));
             Assert.True(big.Show);
             game.Click(new SVector(232, 566));

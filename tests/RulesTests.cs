@@ -104,7 +104,7 @@ namespace Squares.Tests
         {
             var world = game.FlatWorld();
             var crafter = new Crafter(game.Worlds, 3);
-            var inventory = (Inventory)typeof(Crafter).GetField("inv", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(crafter);
+            var inventory = (Inventory)GameFixture.Field(crafter, "inv");
             var craft = typeof(Crafter).GetMethod("Craft", BindingFlags.NonPublic | BindingFlags.Instance);
             Item Craft(params string[] cells)
             {

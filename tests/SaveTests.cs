@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Squares.Gameplay;
 using Squares.Gameplay.Entities.Devices;
 using Squares.Helper;
@@ -41,7 +40,7 @@ namespace Squares.Tests
             world.player.inventory.Add(world.materials.Wool.ToItem(), 7);
             game.Frame(SVector.Zero);
             var chest = (Chest)grid[10, floor].device;
-            ((Inventory)Field(chest, "inventory")).Add(world.materials.Iron.ToItem(), 3);
+            ((Inventory)GameFixture.Field(chest, "inventory")).Add(world.materials.Iron.ToItem(), 3);
             chest.OnClickedR();
 
             game.Menu("Save game");
@@ -54,8 +53,8 @@ namespace Squares.Tests
             Assert.Equal(7, loaded.player.inventory[2].stack);
             Assert.Equal("Wool", loaded.player.inventory[2].name);
             var loadedChest = loaded.grid[10, floor].device;
-            Assert.Equal("Iron", ((Inventory)Field(loadedChest, "inventory"))[0].name);
-            Assert.Same(Field(loadedChest, "inventory"), Field(Field(loadedChest, "bar"), "inventory"));
+            Assert.Equal("Iron", ((Inventory)GameFixture.Field(loadedChest, "inventory"))[0].name);
+            Assert.Same(GameFixture.Field(loadedChest, "inventory"), GameFixture.Field(GameFixture.Field(loadedChest, "bar"), "inventory"));
             // Both chests close, as their bars would stay on the World widget for the tests that follow.
             chest.OnClickedR();
             loadedChest.OnClickedR();
@@ -83,11 +82,6 @@ namespace Squares.Tests
                 Assert.Equal(grid.width * 4, texture.Width);
                 Assert.Equal(grid.height * 4, texture.Height);
             }
-        }
-
-        static object Field(object o, string name)
-        {
-            return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
     }
 }
