@@ -38,9 +38,11 @@ namespace Squares.Tests
             grid[18, detector].device.OnClickedR();
             grid[18, detector].device.OnClickedR();
             world.player.inventory.Add(world.materials.Wool.ToItem(), 7);
+            world.player.inventory.Add(world.items.Lever, 5);
             game.Frame(SVector.Zero);
             var chest = (Chest)grid[10, floor].device;
             ((Inventory)GameFixture.Field(chest, "inventory")).Add(world.materials.Iron.ToItem(), 3);
+            ((Inventory)GameFixture.Field(chest, "inventory")).Add(world.items.Lever, 2);
             chest.OnClickedR();
 
             game.Menu("Save game");
@@ -54,6 +56,8 @@ namespace Squares.Tests
             Assert.Equal("Wool", loaded.player.inventory[2].name);
             var loadedChest = loaded.grid[10, floor].device;
             Assert.Equal("Iron", ((Inventory)GameFixture.Field(loadedChest, "inventory"))[0].name);
+            Assert.Equal(5, loaded.player.inventory[3].stack);
+            Assert.Equal(2, ((Inventory)GameFixture.Field(loadedChest, "inventory"))[1].stack);
             Assert.Same(GameFixture.Field(loadedChest, "inventory"), GameFixture.Field(GameFixture.Field(loadedChest, "bar"), "inventory"));
             // Both chests close, as their bars would stay on the World widget for the tests that follow.
             chest.OnClickedR();

@@ -100,7 +100,7 @@ namespace Squares.Gameplay.Factory
             }
             Item item = null;
             items.TryGetValue(name, out item);
-            return item;
+            return item == null ? null : item.Copy;
         }
 
         public Item Craft(string input)
