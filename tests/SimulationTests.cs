@@ -137,6 +137,20 @@ namespace Squares.Tests
             Assert.Equal(0.5f, grid[55, 29].waterMass);
             Assert.Equal(0.25f, grid[54, 29].waterMass);
             Assert.Equal(0.25f, grid[56, 29].waterMass);
+
+            // Water in a tile that turns solid goes up into the tile above.
+            Pour(grid[45, 5]);
+            grid[45, 5].material = world.materials.Stone;
+            water.UpdateWater();
+            Assert.Equal(1, grid[45, 4].waterMass);
+
+            // A tile drained in a pass and filled again by a later neighbour keeps flowing.
+            Pour(grid[50, 5]);
+            grid[50, 5].waterMass = grid[50, 5].massNew = 0.05f;
+            Pour(grid[51, 5]);
+            water.UpdateWater();
+            Assert.True(grid[50, 5].waterMass > 0);
+            Assert.Contains(grid[50, 5], (System.Collections.Generic.List<Tile>)GameFixture.Field(water, "waterTiles"));
         }
 
         [Fact]

@@ -851,6 +851,7 @@ namespace Squares.Gameplay
                     cur.TileUp.massNew += cur.massNew;
                     cur.massNew = 0f;
                     removed.Add(cur);
+                    added.Add(cur.TileUp);
                 }
 
                 if (!cur.isWaterObstacle)
@@ -972,7 +973,9 @@ namespace Squares.Gameplay
             // удаление
             foreach (Tile cur in removed)
             {
-                RemoveWaterTile(cur);
+                // A tile that a later neighbour filled again in this pass stays in the list.
+                if (cur.waterMass <= 0f)
+                    RemoveWaterTile(cur);
             }
 
         }
