@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.Xna.Framework.Input;
 using Squares.Gameplay;
 using Squares.Gameplay.Entities.Devices;
@@ -170,6 +171,24 @@ namespace Squares.Tests
             Assert.Equal(50, grid[46, 31].CurrentLight);
             Assert.Equal(70, grid[47, 31].CurrentLight);
             Assert.Equal(90, grid[48, 31].CurrentLight);
+            // The torch lights through the dirt around its cave, ring by ring.
+            Assert.Equal(130, grid[50, 31].CurrentLight);
+
+            // A torch picked up and placed again still lights its tile.
+            var torch = grid[46, 31].device;
+            torch.Hp = 0;
+            game.Place(world.entitiesNew.OfType<MobileItem>().Last().item, 46, 31);
+            game.Frames(1);
+            Assert.Equal(50, grid[46, 31].CurrentLight);
+
+            // A torch near the top edge lights what is on the grid; one far outside the lit area does nothing.
+            grid[46, 2].material = world.materials.Dirt;
+            game.Place(world.items.Torch, 46, 3);
+            grid[10, 20].CurrentLight = 200;
+            game.Place(world.items.Torch, 10, 20);
+            game.Frames(1);
+            Assert.True(grid[46, 3].CurrentLight <= 50);
+            Assert.Equal(200, grid[10, 20].CurrentLight);
         }
 
         [Fact]

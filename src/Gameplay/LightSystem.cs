@@ -62,7 +62,7 @@ namespace Squares.Gameplay
                         // to 9 are lit ((255-55)/20 = 10).
                         for (int circle = 1; circle < (255 - lightSource.Strength) / 20; circle++)
                             foreach (Tile coordinate in grid.GetSurroundingTiles(lightSource.tile, circle, false))
-                                if (coordinate.DefaultLight < coordinate.CurrentLight - 20 * circle)
+                                if (coordinate != null && lightSource.Strength < coordinate.CurrentLight - 20 * circle)
                                 {
                                     // Example: Strength 55 at ring 3 gives 115, which is capped at
                                     // 255.

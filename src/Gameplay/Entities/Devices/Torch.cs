@@ -50,7 +50,7 @@ namespace Squares.Gameplay.Entities.Devices
             {
                 // With strength 50 the inflate is (255-50)/20 = 10 tiles.
                 int inflate = (255 - Strength) / 20;
-                return new SRectangle(tile.x - inflate, tile.y - inflate, tile.x + inflate * 2, tile.y + inflate * 2);
+                return new SRectangle(tile.x - inflate, tile.y - inflate, inflate * 2, inflate * 2);
             }
         }
 
@@ -63,6 +63,7 @@ namespace Squares.Gameplay.Entities.Devices
         {
             base.Unpack();
 
+            works = true;
             tile.grid.Lights.AddLightSource(this);
             // Shrinks the hit area from 40x40 to match the narrow 12x28 sprite.
             place.Inflate(-14, -6);
@@ -73,7 +74,7 @@ namespace Squares.Gameplay.Entities.Devices
         {
             base.Pack();
 
-            // Once packed, works stays false, so this instance never applies light again.
+            // A packed torch gives no light until Unpack places it again.
             works = false;
             tile.grid.Lights.RemoveLightSource(this);
         }
