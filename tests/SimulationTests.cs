@@ -254,6 +254,15 @@ namespace Squares.Tests
         }
 
         [Fact]
+        public void FridgeCoolsItsLeftSideAndWarmsItsRight()
+        {
+            var items = game.FlatWorld().items;
+            Gate(items.Fridge, items.Wire, 5, 0, 0);
+            Assert.True(HeatAt(4, 10) < 0);
+            Assert.True(HeatAt(6, 10) > 0);
+        }
+
+        [Fact]
         public void SaplingGrowsIntoTreeAfterElevenTicks()
         {
             var world = game.FlatWorld();
@@ -265,6 +274,15 @@ namespace Squares.Tests
             Assert.Same(world.materials.Log, world.grid[45, 29].material);
             Assert.Same(world.materials.Leaves, world.grid[43, 25].material);
             Assert.Null(world.grid[45, 29].device);
+
+            // A sapling by the right-hand frame has no room to grow and stays a sapling.
+            int x = world.grid.width - 2;
+            world.grid[x, 29].material = world.materials.Air;
+            world.grid[x, 30].material = world.materials.Dirt;
+            var edge = game.Place(world.items.Tree, x, 29);
+            for (int i = 0; i < 11; i++)
+                edge.Tick();
+            Assert.Same(edge, world.grid[x, 29].device);
         }
     }
 }

@@ -46,9 +46,9 @@ namespace Squares.Gameplay.Entities.Devices
             Tile tile = this.tile;
             Grid grid = tile.grid;
 
-            // Only the left and top edges are checked; the shape spans x-2..x+2 and y-6..y, so the
-            // right edge is not guarded here.
-            if (tile.x-2 < 0) return; if (tile.y - 6 < 0) return;
+            // The shape spans x-2..x+2 and y-6..y, so it grows only where all of that is on the
+            // grid.
+            if (tile.x-2 < 0) return; if (tile.y - 6 < 0) return; if (tile.x + 2 >= grid.width) return;
 
             // The trunk is four logs from the tree's own tile upward, since y decreases going up.
             grid[tile.x, tile.y].material = Log;

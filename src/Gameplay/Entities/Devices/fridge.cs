@@ -46,9 +46,9 @@ namespace Squares.Gameplay.Entities.Devices
             if (heatableCool.HeatTemperature < 100f)
             {
                 // Both changes are divided by the warm side's capacity, even the cool side's. With
-                // capacity 100, cool changes by +0.3 and warm by -0.1 per update.
-                heatableCool.HeatTemperature += 30f / heatableWarm.HeatCapacity;
-                heatableWarm.HeatTemperature += -10f / heatableWarm.HeatCapacity;
+                // capacity 100, cool changes by -0.3 and warm by +0.1 per update.
+                heatableCool.HeatTemperature += -30f / heatableWarm.HeatCapacity;
+                heatableWarm.HeatTemperature += 10f / heatableWarm.HeatCapacity;
             }
         }
 
