@@ -65,6 +65,25 @@ namespace Squares.Tests
             dropped.place.Center = world.player.place.Center;
             game.Frames(1);
             Assert.Contains(GameFixture.Items(world.player.inventory), i => i != null && i.name == "Dirt");
+
+            // A block beside the head does not hide the floor tile two down and two across.
+            world.grid[51, 28].material = world.materials.Stone;
+            var diagonal = world.grid[52, 30];
+            game.Press(diagonal, left: true);
+            Assert.True(diagonal.hpFraction < 1);
+
+            // Near the world's corner the camera's focus is positive: the hovered entity is the one under the mouse.
+            for (int x = 3; x <= 30; x++)
+                for (int y = 1; y <= 15; y++)
+                    world.grid[x, y].material = y == 6 ? world.materials.Dirt : world.materials.Air;
+            world.player.place.BottomLeft = new SVector(205, 240);
+            game.Frames(2);
+            var near = game.Place(world.items.Wire, 6, 5);
+            var focus = world.Camera.Focus;
+            var far = world.grid.FromPosition(near.place.Center + focus + focus, true);
+            game.Place(world.items.Chest, far.x, far.y);
+            game.Frame(game.OnScreen(world.grid[6, 5]));
+            Assert.Same(near, world.activeEntity);
         }
 
         [Fact]

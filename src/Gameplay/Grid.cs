@@ -404,9 +404,9 @@ namespace Squares.Gameplay
                 error += deltaY;
 
                 // Integer line stepping: the minor coordinate advances once the accumulated error
-                // passes deltaX. For example, with deltaX 4 and deltaY 2, y steps on the 3rd move
-                // of x.
-                if (error > deltaX)
+                // reaches deltaX, so the trace ends on the target. For example, with deltaX 4 and
+                // deltaY 2, y steps on the 2nd and 4th moves of x.
+                if (error >= deltaX)
                 {
                     y_put += y_step;
                     error -= deltaX;

@@ -197,7 +197,7 @@ namespace Squares.Gameplay
             activeEntity = null;
             if (input.MouseReady)
                 foreach(Entity e in entities)
-                    if (e.place.Contains(input.MousePosition + Camera.Focus))
+                    if (e.place.Contains(input.MousePosition - Camera.Focus))
                     {
                         activeEntity = e;
                         if (input.IsMouseDownL)
