@@ -147,9 +147,12 @@ namespace Squares.Tests
             game.Frame(GameFixture.Hotbar(3), left: true);
             game.Frame(GameFixture.Hotbar(3) + SVector.One, left: true);
             game.Frame(GameFixture.Hotbar(6), left: true, right: true);
+            game.Frame(GameFixture.Hotbar(0), left: true);
+            game.Frame(GameFixture.Hotbar(0), left: true, right: true);
             game.Frame(GameFixture.Hotbar(7));
             Assert.Equal(1, inventory[6].stack);
             Assert.Equal(4, inventory[7].stack);
+            Assert.Equal("Waterfall", inventory[0].name);
             Assert.Null(inventory[3]);
         }
     }

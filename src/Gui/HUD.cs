@@ -316,8 +316,7 @@ namespace Squares.Gui
                 return;
             }
 
-            // A slot holding a different item is left alone but GetOne below still takes a unit
-            // from the held stack.
+            // A slot holding a different item is left alone, and the held stack keeps its units.
             int i = PosToItem(RelativeMousePosition - Position);
             if (allowDragEnd)
             {
@@ -334,6 +333,8 @@ namespace Squares.Gui
                 {
                     inventory[i].stack ++;
                 }
+                else
+                    return;
 
                 d.GetOne();
 
