@@ -86,8 +86,7 @@ namespace Squares.Gameplay
         }
 
         /// <summary>
-        /// Only material, position and background are restored here; hp, temperature and fire from
-        /// the save are not read.
+        /// Restores material, position, background, hp, temperature and fire from the save.
         /// </summary>
         public Tile(Grid grid, TileSaveData save)
         {
@@ -100,6 +99,9 @@ namespace Squares.Gameplay
             DefaultLight = 235 < material.light ? (byte)235 : material.light;
             CurrentLight = DefaultLight;
             colorBackground = new Color(save.backgroundColor);
+            hp = save.hp;
+            HeatTemperature = save.temperature;
+            onFire = save.onfire;
         }
 
         public TileSaveData Save()

@@ -112,8 +112,10 @@ namespace Squares.Gameplay
             foreach (var e in save.entities)
             {
                 // Each saved entity type needs a public constructor taking a single World
-                // argument.
+                // argument; an entry without one is skipped.
                 var c = System.Type.GetType(e.type).GetConstructor(new System.Type[]{this.GetType()});
+                if (c == null)
+                    continue;
                 en = c.Invoke(new object[]{this}) as Entity;
                 en.Load(e);
                 

@@ -21,9 +21,11 @@ namespace Squares.Save
 
         void Load(World world)
         {
-            // GetConstructor returns null if the type has no (World) constructor, so ci is not
-            // checked before it is invoked.
+            // GetConstructor returns null if the type has no (World) constructor; that entry is
+            // skipped.
             ConstructorInfo ci = Type.GetType(type).GetConstructor(new Type[] { typeof(World) });
+            if (ci == null)
+                return;
             object o = ci.Invoke(new object[] { world });
             Entity e = o as Entity;
             // Types that are not entities are dropped without being added.
