@@ -163,19 +163,19 @@ namespace Squares.Gameplay
             #region Add entities
 
             bool append;
-            // Inserts each new entity after the last entity with a lower updateOrder, keeping the
-            // list sorted; equal orders go after existing ones.
+            // Inserts each new entity after the last entity with a lower or equal updateOrder,
+            // keeping the list sorted; equal orders go after existing ones.
             foreach(Entity e in entitiesNew)
             {
                 if (entities.Count == 0)
                     entities.Add(e);
-                else if (entities[entities.Count - 1].updateOrder < e.updateOrder)
+                else if (entities[entities.Count - 1].updateOrder <= e.updateOrder)
                     entities.Add(e);
                 else
                 {
                     append = false;
                     for (int i = entities.Count - 1; i >= 0; i--)
-                        if (entities[i].updateOrder < e.updateOrder)
+                        if (entities[i].updateOrder <= e.updateOrder)
                         {
                             entities.Insert(i + 1, e);
                             append = true;
@@ -419,6 +419,8 @@ namespace Squares.Gameplay
             //png
             using (var f = System.IO.File.Create("map.png"))
                 t.SaveAsPng(f, t.Width, t.Height);
+            t.Dispose();
+            r.Dispose();
             c.Focus = cameraFocus;
         }
 

@@ -418,7 +418,7 @@ namespace Squares.Gui
             if (i == null)
                 return;
 
-            if (Place.Contains(RelativeMousePosition))
+            if (Place.Contains(RelativePressedPosition))
             {
                 // The slot is taken from the press position, not the current mouse, so a drag
                 // started by moving still lifts the slot that was clicked.

@@ -353,8 +353,8 @@ namespace Squares.Gameplay.Map
                 Random rnd = world.input.random;
                 int y = grid.GetFloorLevel(i) + 1;
 
-                // Keeps y + 3 above the bottom frame row.
-                if (y > grid.height - 3)
+                // Keeps y + 3 on the grid; the frame is laid over the bottom row afterwards.
+                if (y > grid.height - 4)
                     continue;
 
                 if (rnd.Next(1000) < 300)
