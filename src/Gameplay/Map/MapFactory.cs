@@ -54,9 +54,9 @@ namespace Squares.Gameplay.Map
         /// than overpopulation neighbours are set. An empty cell becomes set when more than
         /// repopulation neighbours are set. The border of the result is always false.
         /// </summary>
-        private bool[,] ApplyTileular(bool[,] input, int overpopulation, int repopulation)
+        private bool[,] ApplyCellular(bool[,] input, int overpopulation, int repopulation)
         {
-            bool[,] map2 = new bool[width, height];
+            bool[,] result = new bool[width, height];
 
             for (int i = 1; i < width - 1; i++)
             {
@@ -66,16 +66,16 @@ namespace Squares.Gameplay.Map
 
                     if (input[i, j])
                     {
-                        map2[i, j] = (NumberOfWalls > overpopulation);
+                        result[i, j] = (NumberOfWalls > overpopulation);
                     }
                     else
                     {
-                        map2[i, j] = (NumberOfWalls > repopulation);
+                        result[i, j] = (NumberOfWalls > repopulation);
                     }
                 }
             }
 
-            return map2;
+            return result;
         }
 
         private bool[,] FilterMap(GridFilter func)
@@ -136,7 +136,7 @@ namespace Squares.Gameplay.Map
             // генерируем пещеры
             for (int i = 0; i < 3; i++)
             {
-                bmap = ApplyTileular(bmap, 3, 4);
+                bmap = ApplyCellular(bmap, 3, 4);
             }
 
             ApplyBitmap(bmap, (bool b, Tile c) =>
@@ -152,7 +152,7 @@ namespace Squares.Gameplay.Map
         {
             bool[,] bmap = FilterMap((Tile c) => { return c.material.isObstacle; });
 
-            bmap = ApplyTileular(bmap, 3, 4);
+            bmap = ApplyCellular(bmap, 3, 4);
 
             ApplyBitmap(bmap, (bool b, Tile c) =>
             {
@@ -257,10 +257,10 @@ namespace Squares.Gameplay.Map
 
             // хак
             bool[,] oremap = FilterMap((Tile c) => { return c.material == m.OreIron; });
-            oremap = ApplyTileular(oremap, 2, 3);
-            oremap = ApplyTileular(oremap, 2, 3);
-            oremap = ApplyTileular(oremap, 2, 3);
-            oremap = ApplyTileular(oremap, 2, 3);
+            oremap = ApplyCellular(oremap, 2, 3);
+            oremap = ApplyCellular(oremap, 2, 3);
+            oremap = ApplyCellular(oremap, 2, 3);
+            oremap = ApplyCellular(oremap, 2, 3);
 
             ApplyBitmap(oremap, (bool b, Tile c) =>
             {
@@ -299,10 +299,10 @@ namespace Squares.Gameplay.Map
 
             // хак
             bool[,] oremap = FilterMap((Tile c) => { return c.material == material; });
-            oremap = ApplyTileular(oremap, 2, 3);
-            oremap = ApplyTileular(oremap, 2, 3);
-            oremap = ApplyTileular(oremap, 2, 3);
-            oremap = ApplyTileular(oremap, 2, 3);
+            oremap = ApplyCellular(oremap, 2, 3);
+            oremap = ApplyCellular(oremap, 2, 3);
+            oremap = ApplyCellular(oremap, 2, 3);
+            oremap = ApplyCellular(oremap, 2, 3);
 
             ApplyBitmap(oremap, (bool b, Tile c) =>
             {
@@ -390,8 +390,8 @@ namespace Squares.Gameplay.Map
 
             // хак
             bool[,] oremap = FilterMap((Tile c) => { return c.material == m.Sand; });
-            oremap = ApplyTileular(oremap, 2, 3);
-            oremap = ApplyTileular(oremap, 2, 3);
+            oremap = ApplyCellular(oremap, 2, 3);
+            oremap = ApplyCellular(oremap, 2, 3);
 
             ApplyBitmap(oremap, (bool b, Tile c) =>
             {
