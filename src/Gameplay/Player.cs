@@ -180,7 +180,7 @@ namespace Squares.Gameplay
                 this.foreArmRotation += 0.1f;
             }
                         
-            MobileItem c = this.world.GetCollisingFreeTile(this);
+            MobileItem c = this.world.GetCollidingItem(this);
             if (c != null)
             {
                 this.inventory.Add(c.GetItem());

@@ -221,17 +221,17 @@ namespace Squares.Gameplay
             controller.Update();
 
             //check rendering
-            var x = grid.FromPosition(RelativeMousePosition, true);
-            var y = player.TileHead;
-            var l = grid.RenderLine(y, x);
+            var mouseTile = grid.FromPosition(RelativeMousePosition, true);
+            var headTile = player.TileHead;
+            var line = grid.RenderLine(headTile, mouseTile);
 
             // Blocks mouse use unless the hovered tile is on the line from the player's head and
             // within 4 tiles in each axis.
-            if (!x.isNear(l) || 
-                x.x < y.x - 4 ||
-                x.x > y.x + 4 || 
-                x.y < y.y - 4 || 
-                x.y > y.y + 4
+            if (!mouseTile.isNear(line) || 
+                mouseTile.x < headTile.x - 4 ||
+                mouseTile.x > headTile.x + 4 || 
+                mouseTile.y < headTile.y - 4 || 
+                mouseTile.y > headTile.y + 4
                )
             {
                 input.MouseReady = false;
@@ -301,11 +301,11 @@ namespace Squares.Gameplay
         /// </summary>
         public bool CheckCollisions(Entity entity, out SRectangle r)
         {
-            var x = grid.FromPosition(entity.place.UpperLeft, true);
-            var y = grid.FromPosition(entity.place.BottomRight, true);
+            var upperLeft = grid.FromPosition(entity.place.UpperLeft, true);
+            var bottomRight = grid.FromPosition(entity.place.BottomRight, true);
 
-            for (int i = x.x; i <= y.x; i ++)
-                for (int j = x.y; j <= y.y; j ++)
+            for (int i = upperLeft.x; i <= bottomRight.x; i ++)
+                for (int j = upperLeft.y; j <= bottomRight.y; j ++)
                 {
                     var b = grid[i, j];
                     if (b.material.isObstacle &&
@@ -321,8 +321,8 @@ namespace Squares.Gameplay
         }
 
         /// <param name="entity">entity</param>
-        /// <returns>tile</returns>
-        public MobileItem GetCollisingFreeTile(Entity entity)
+        /// <returns>item</returns>
+        public MobileItem GetCollidingItem(Entity entity)
         {
             // The first pickup whose place, shrunk by 10 and 5 pixels, overlaps the entity is
             // queued for removal and returned; at most one per call.
