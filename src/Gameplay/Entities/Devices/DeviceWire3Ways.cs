@@ -36,17 +36,17 @@ namespace Squares.Gameplay.Entities.Devices
 			color = Microsoft.Xna.Framework.Color.White;
 		}
 
-		protected Heatable b;
-		protected Heatable e;
-		protected Heatable c;
+		protected Heatable heatableBegin;
+		protected Heatable heatableEnd;
+		protected Heatable heatableBranch;
 		/// <summary>
 		/// Odświerz
 		/// </summary>
 		public override void Refresh()
 		{
 			base.Refresh();
-			// U, D, L and R are taken as a snapshot; b and e are the through pair and c is the
-			// branch.
+			// U, D, L and R are taken as a snapshot; heatableBegin and heatableEnd are the through
+			// pair and heatableBranch is the branch.
 			bool U = heatableUp != null;
 			bool D = heatableDown != null;
 			bool L = heatableLeft != null;
@@ -57,28 +57,28 @@ namespace Squares.Gameplay.Entities.Devices
 			{
 				if (D)
 				{
-					b = heatableUp;
-					e = heatableDown;
+					heatableBegin = heatableUp;
+					heatableEnd = heatableDown;
 					if (L)
 					{
-						c = heatableLeft;
+						heatableBranch = heatableLeft;
 						rotation = -MathHelper.PiOver2;
 						return;
 					}
 					else
 					{
-						c = heatableRight;
+						heatableBranch = heatableRight;
 						rotation = MathHelper.PiOver2;
 						return;
 					}
 				}
 			}
-			b = heatableLeft;
-			e = heatableRight;
+			heatableBegin = heatableLeft;
+			heatableEnd = heatableRight;
 
 			if (D)
 			{
-				c = heatableDown;
+				heatableBranch = heatableDown;
 				rotation = MathHelper.Pi;
 				return;
 			}
@@ -86,7 +86,7 @@ namespace Squares.Gameplay.Entities.Devices
 			{
 				// When Down is missing the branch is Up, which may be null, and then rotation
 				// stays 0.
-				c = heatableUp;
+				heatableBranch = heatableUp;
 				rotation = 0f;
 				return;
 			}

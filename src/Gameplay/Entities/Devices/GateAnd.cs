@@ -10,7 +10,7 @@ using Squares.Helper;
 namespace Squares.Gameplay.Entities.Devices
 {
     /// <summary>
-    /// AND gate on heat wires: inputs b and e, output c.
+    /// AND gate on heat wires: inputs heatableBegin and heatableEnd, output heatableBranch.
     /// </summary>
     class GateAnd : DeviceWire3Ways
     {       
@@ -41,17 +41,17 @@ namespace Squares.Gameplay.Entities.Devices
         {
             base.Update(input);
             // Does nothing until all three neighbours are connected.
-            if (b == null || e == null || c == null) return;
+            if (heatableBegin == null || heatableEnd == null || heatableBranch == null) return;
 
-            if (b.HeatTemperature > 100 && e.HeatTemperature > 100)
+            if (heatableBegin.HeatTemperature > 100 && heatableEnd.HeatTemperature > 100)
             {
-                // Output heat is 0.1 divided by capacity, so it drives c to the same energy
-                // whatever c's capacity.
-                c.HeatTemperature = 0.1f / c.HeatCapacity;
+                // Output heat is 0.1 divided by capacity, so it drives the branch to the same
+                // energy whatever the branch's capacity.
+                heatableBranch.HeatTemperature = 0.1f / heatableBranch.HeatCapacity;
             }
             else
             {
-                c.HeatTemperature = -0.1f / c.HeatCapacity;
+                heatableBranch.HeatTemperature = -0.1f / heatableBranch.HeatCapacity;
             }
             // Re-applied every update in case the base update changes the resistance.
             HeatResistancy = 10000000000;

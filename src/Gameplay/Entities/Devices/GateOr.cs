@@ -10,7 +10,8 @@ using Squares.Helper;
 namespace Squares.Gameplay.Entities.Devices
 {
     /// <summary>
-    /// OR gate: output c is hot when either input b or e exceeds 100.
+    /// OR gate: output heatableBranch is hot when either input heatableBegin or heatableEnd exceeds
+    /// 100.
     /// </summary>
     class GateOr : DeviceWire3Ways
     {
@@ -41,16 +42,16 @@ namespace Squares.Gameplay.Entities.Devices
         public override void Update(Input input)
         {
             base.Update(input);
-            if (b == null || e == null || c == null) return;
+            if (heatableBegin == null || heatableEnd == null || heatableBranch == null) return;
 
             // Both inputs at exactly 100 count as off.
-            if (b.HeatTemperature > 100 || e.HeatTemperature > 100)
+            if (heatableBegin.HeatTemperature > 100 || heatableEnd.HeatTemperature > 100)
             {
-                c.HeatTemperature = 0.1f / c.HeatCapacity;
+                heatableBranch.HeatTemperature = 0.1f / heatableBranch.HeatCapacity;
             }
             else
             {
-                c.HeatTemperature = -0.1f / c.HeatCapacity;
+                heatableBranch.HeatTemperature = -0.1f / heatableBranch.HeatCapacity;
             }
             HeatResistancy = 10000000000;
         }

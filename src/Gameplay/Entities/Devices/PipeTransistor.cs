@@ -31,17 +31,17 @@ namespace Squares.Gameplay.Entities.Devices
             base.Update(input);
             // All three neighbours are needed; if one is missing the resistance keeps whatever
             // value it had last.
-            if (b == null || e == null || c == null)
+            if (heatableBegin == null || heatableEnd == null || heatableBranch == null)
             {
                 return;
             }
 
-            if (c.HeatTemperature > 100f)
+            if (heatableBranch.HeatTemperature > 100f)
             {
                 // A negative resistance is set only for the two flows below.
                 this.HeatResistancy = -100f;
-                Heat.EnergyFlow(b, this);
-                Heat.EnergyFlow(this, e);
+                Heat.EnergyFlow(heatableBegin, this);
+                Heat.EnergyFlow(this, heatableEnd);
             }
 
             // The resistance is reset to near-infinite after every update, so the valve stays shut
