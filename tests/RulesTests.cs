@@ -61,7 +61,7 @@ namespace Squares.Tests
 
             Assert.False(grid[45, 30].Build(m.Stone));
             Assert.False(grid[45, 20].Build(m.Stone));
-            var underPlayer = world.player.TileFoot2;
+            var underPlayer = world.player.TileLegs;
             Assert.False(underPlayer.Build(m.Stone));
             Assert.True(underPlayer.Build(m.Ladder));
             Assert.True(grid[45, 29].Build(m.Glass));

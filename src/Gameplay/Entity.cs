@@ -120,7 +120,7 @@ namespace Squares.Gameplay
 		/// <summary>
 		/// Tile object in the legs of the entity
 		/// </summary>
-		public Tile TileFoot2
+		public Tile TileLegs
 		{
 			get
 			{

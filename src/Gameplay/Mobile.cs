@@ -57,45 +57,45 @@ namespace Squares.Gameplay
 		/// </summary>
 		protected virtual void Move()
 		{
-			bool wy = false;
+			bool onSlope = false;
 			OnGround = false;
 			int e;
-			SRectangle w;
+			SRectangle obstacle;
 			// Slope height follows the horizontal offset: with the centre 10 pixels into a left
 			// slope, the floor is 10 pixels above the tile bottom.
-			if (TileFoot2.material.isLeftSlope)
+			if (TileLegs.material.isLeftSlope)
 			{
-				e = place.Center.X - TileFoot2.place.Left;
-				if (place.Bottom > TileFoot2.place.Bottom - e)
+				e = place.Center.X - TileLegs.place.Left;
+				if (place.Bottom > TileLegs.place.Bottom - e)
 				{
-					place.Bottom = TileFoot2.place.Bottom - e;
+					place.Bottom = TileLegs.place.Bottom - e;
 					velocity.Y = 0;
 					OnGround = true;
-					wy = true;
+					onSlope = true;
 				}
 			}
-			else if (TileFoot2.material.isRightSlope)
+			else if (TileLegs.material.isRightSlope)
 			{
-				e = TileFoot2.place.Right - place.Center.X;
-				if (place.Bottom > TileFoot2.place.Bottom - e)
+				e = TileLegs.place.Right - place.Center.X;
+				if (place.Bottom > TileLegs.place.Bottom - e)
 				{
-					place.Bottom = TileFoot2.place.Bottom - e;
+					place.Bottom = TileLegs.place.Bottom - e;
 					velocity.Y = 0;
 					OnGround = true;
-					wy = true;
+					onSlope = true;
 				}
 			}
 			// X moves before Y so that each axis's collision can be resolved separately; a slope
 			// landing skips the X push-out.
 			place.X += (int)Math.Round(velocity.X);
-			if (!wy)
-				if (world.CheckCollisions(this, out w))
+			if (!onSlope)
+				if (world.CheckCollisions(this, out obstacle))
 				{
 					velocity.X = 0;
-					if (place.Center.X < w.Center.X)
-						place.Right = w.Left;
+					if (place.Center.X < obstacle.Center.X)
+						place.Right = obstacle.Left;
 					else
-						place.Left = w.Right;
+						place.Left = obstacle.Right;
 				}
 			if (TileFoot.waterMass > 0.5)
 				OnWaterLadderMode = true;
@@ -104,17 +104,17 @@ namespace Squares.Gameplay
 				if (velocity.Y > 2)
 					velocity.Y = 2;
 			place.Y += (int)Math.Round(velocity.Y);
-			if (world.CheckCollisions(this, out w))
+			if (world.CheckCollisions(this, out obstacle))
 			{
 				velocity.Y = 0;
-				if (place.Center.Y < w.Center.Y)
+				if (place.Center.Y < obstacle.Center.Y)
 				{
-					place.Bottom = w.Top;
+					place.Bottom = obstacle.Top;
 					OnGround = true;
 				}
 				else
 				{
-					place.Top = w.Bottom;
+					place.Top = obstacle.Bottom;
 				}
 			}
 			// Ground friction halves horizontal speed every frame.

@@ -78,9 +78,9 @@ namespace Squares.Gameplay
         {
             base.Update(input);
 
-            SRectangle oldPlace;
+            SRectangle obstacle;
             // On collision the item is pushed 5 px up to get it out of the blocks.
-            if (world.CheckCollisions(this, out oldPlace))
+            if (world.CheckCollisions(this, out obstacle))
                 place.Y -= 5;
         }
 
