@@ -61,15 +61,15 @@ namespace Squares.Gameplay
                         // The number of rings falls as Strength rises; with Strength 55, rings 1
                         // to 9 are lit ((255-55)/20 = 10).
                         for (int circle = 1; circle < (255 - lightSource.Strength) / 20; circle++)
-                            foreach (Tile coordinate in grid.GetSurroundingTiles(lightSource.tile, circle, false))
-                                if (coordinate != null && lightSource.Strength < coordinate.CurrentLight - 20 * circle)
+                            foreach (Tile ringTile in grid.GetSurroundingTiles(lightSource.tile, circle, false))
+                                if (ringTile != null && lightSource.Strength < ringTile.CurrentLight - 20 * circle)
                                 {
                                     // Example: Strength 55 at ring 3 gives 115, which is capped at
                                     // 255.
                                     int newLightLevel = lightSource.Strength + 20 * circle;
                                     newLightLevel = newLightLevel < 255 ? newLightLevel : 255;
 
-                                    SetTileLight(coordinate, (byte)newLightLevel);
+                                    SetTileLight(ringTile, (byte)newLightLevel);
                                 }
                     }
             }

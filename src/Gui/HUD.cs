@@ -204,9 +204,10 @@ namespace Squares.Gui
             }
 
             /// <summary>
-            /// Drops the held stack on slot index2 of i2, which may be another bar's inventory.
+            /// Drops the held stack on slot targetIndex of target, which may be another bar's
+            /// inventory.
             /// </summary>
-            public void Finish(Inventory i2, int index2)
+            public void Finish(Inventory target, int targetIndex)
             {
                 //it shouldnt ever happen but...
                 if (item == null)
@@ -216,24 +217,24 @@ namespace Squares.Gui
                 }
 
                 // Same name merges the whole stack into the target.
-                if (i2[index2] != null && 
-                         item.name == i2[index2].name)
+                if (target[targetIndex] != null && 
+                         item.name == target[targetIndex].name)
                 {
-                    i2[index2].stack += item.stack;
+                    target[targetIndex].stack += item.stack;
                 }
-                else if (i2[index2] == null ||
-                         item.name != i2[index2].name)
+                else if (target[targetIndex] == null ||
+                         item.name != target[targetIndex].name)
                 {
                     // Swapping is only possible while the source slot is still empty; otherwise
                     // the stack goes to an empty target or back home.
                     if(i[index] == null)
                     {
-                        i[index] = i2[index2];
-                        i2[index2] = item;
+                        i[index] = target[targetIndex];
+                        target[targetIndex] = item;
                     }
-                    else if(i2[index2] == null)
+                    else if(target[targetIndex] == null)
                     {
-                        i2[index2] = item;
+                        target[targetIndex] = item;
                     }
                     else
                     {

@@ -14,7 +14,7 @@ namespace Squares.Gui
             // Full screen backgrond and position.
             this.Place = this.Camera.Viewport;
 
-            var world = (this.Manager.Root.GetChild("World") as WorldManager);
+            var worldManager = (this.Manager.Root.GetChild("World") as WorldManager);
             
             // New menu
             {
@@ -22,21 +22,21 @@ namespace Squares.Gui
 
                 new Button(menu, "New world", () =>
                     {
-                        world.NewWorld();
+                        worldManager.NewWorld();
                         this.Manager.Root.ShowOneChild("World");
                     }
                 );
                 new Button(menu, "Load game", () =>
                 {
-                    world.Load();
+                    worldManager.Load();
                 });
                 new Button(menu, "Save game", () =>
                 {
-                    world.Save();
+                    worldManager.Save();
                 });
                 new Button(menu, "Generate minimap", () =>
                 {
-                    world.GeneratePng();
+                    worldManager.GeneratePng();
                 });
                 new Button(menu, "Options", () =>
                     {

@@ -14,7 +14,7 @@ namespace Squares.Gui
     {
         InventoryBar bar;
         InventoryBar result;
-        Gameplay.Factory.Materials material;
+        Gameplay.Factory.Materials materials;
         int size;
         World world;
         Inventory inv;
@@ -39,7 +39,7 @@ namespace Squares.Gui
             result.Enabled = true;
             result.allowDragEnd = false;
             result.showActive = false;
-            material = Squares.Gameplay.Factory.Materials.GetService(Game);
+            materials = Squares.Gameplay.Factory.Materials.GetService(Game);
             WorldManager wm = Game.Services.GetService(typeof(WorldManager)) as WorldManager;
             world = wm.World;
         }

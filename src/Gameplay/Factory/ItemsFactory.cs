@@ -77,12 +77,12 @@ namespace Squares.Gameplay.Factory
             {
                 // The crafting entry is a copy whose stack is the recipe yield; Craft returns a
                 // further copy so callers never change it.
-                Item item2 = item.Copy;
-                item2.stack = item2.recipeAmount;
+                Item product = item.Copy;
+                product.stack = product.recipeAmount;
                 if (item.recipe != null)
                 {
                     // Two items with identical recipe strings make Add throw during loading.
-                    crafting.Add(item.recipe, item2);
+                    crafting.Add(item.recipe, product);
                 }
             }
 

@@ -97,10 +97,10 @@ namespace Squares.Gameplay.Factory
             // Every Material property is collected by reflection and renamed after the property,
             // with underscores turned into spaces. This replaces any names set in the load
             // methods, and duplicate names would make Add throw.
-            PropertyInfo[] propeties = this.GetType().GetProperties();
+            PropertyInfo[] properties = this.GetType().GetProperties();
             materials = new SortedList<string, Material>();
 
-            foreach (PropertyInfo pi in propeties)
+            foreach (PropertyInfo pi in properties)
             {
                 Material m = pi.GetValue(this, null) as Material;
                 if (m != null)

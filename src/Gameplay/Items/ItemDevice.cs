@@ -44,12 +44,12 @@ namespace Squares.Gameplay.Items
 
         public override bool Compare(Item item)
         {
-            var device = item as ItemDevice;
-            if (device == null)
+            var other = item as ItemDevice;
+            if (other == null)
             {
                 return false;
             }
-            return device.device == this.device;
+            return other.device == this.device;
         }
     }
 }

@@ -140,8 +140,8 @@ namespace Squares.Gameplay.Entities.Devices
 			base.Draw(c);
 			// The pivot is near the right edge of the lid strip, so the lid swings about its back
 			// hinge.
-			SVector orgin = new SVector(39, 10);
-			c.Draw(texture, place.Position + orgin, coverSource, color, orgin, coverRotation);
+			SVector origin = new SVector(39, 10);
+			c.Draw(texture, place.Position + origin, coverSource, color, origin, coverRotation);
 		}
 
 		/// <summary>

@@ -135,16 +135,16 @@ namespace Squares.Gameplay.Entities.Devices
 			}
 			else
 			{
-				float j = place.Width;
-				float s;
+				float width = place.Width;
+				float scale;
 				// The longer side of the sprite is scaled to the slot width. Example: a 80x40
-				// source in a 40-wide slot gives s=0.5, drawn 40x20 and centred.
+				// source in a 40-wide slot gives scale=0.5, drawn 40x20 and centred.
 				if (sourceRectangle.Width > sourceRectangle.Height)
-					s = j / sourceRectangle.Width;
+					scale = width / sourceRectangle.Width;
 				else
-					s = j / sourceRectangle.Height;
+					scale = width / sourceRectangle.Height;
 				SRectangle a = new SRectangle(place.X, place.Y, sourceRectangle.Width, sourceRectangle.Height);
-				a.Size *= s;
+				a.Size *= scale;
 				a.Centerize(place);
 				c.Draw(texture, a, sourceRectangle, color);
 			}

@@ -72,9 +72,9 @@ namespace Squares.Gameplay.Entities.Devices
 
             // A vertical layout is used only when there are neighbours both above and below;
             // otherwise it falls back to left and right.
-            bool vetrical = heatableUp != null;
+            bool vertical = heatableUp != null;
 
-            if (vetrical && heatableDown != null)
+            if (vertical && heatableDown != null)
                 if (state == 0)
                 {
                     input = heatableUp;
