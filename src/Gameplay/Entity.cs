@@ -94,7 +94,7 @@ namespace Squares.Gameplay
 		/// <summary>
 		/// Procentowe obcięte życie
 		/// </summary>
-		public float hpFraction { get { return (float)_hp / (float)_hpMax; } }
+		public float hpFraction { get { return (float)_hp / _hpMax; } }
 		/// <summary>
 		/// Tile object near the entity
 		/// </summary>

@@ -696,8 +696,6 @@ namespace Squares.Gameplay
 
             tiles = new Tile[width, height];
 
-            Random r = new Random();
-
             #region puttingVariables
 
             drawMode = DrawMode.Normal;
@@ -750,8 +748,6 @@ namespace Squares.Gameplay
         /// </summary>
         private void EnergyFlow(Tile from, Tile to)
         {
-            Random random = new Random();
-
             for (int i = from.x + 1; i <= to.x; i++)
             {
                 for (int j = from.y + 1; j <= to.y; j++)

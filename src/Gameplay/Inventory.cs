@@ -243,8 +243,7 @@ namespace Squares.Gameplay
 
         public void Clear()
         {
-            int s = items.Length;
-            items = new Item[s];
+            items = new Item[items.Length];
             index = 0;
 
             if (ItemChanged != null)

@@ -70,8 +70,7 @@ namespace Squares.Gameplay
             {
                 // MemberwiseClone is shallow: the copy shares texture, color and recipe with the
                 // original, and later changes to stack on either side stay separate.
-                Item i = this.MemberwiseClone() as Item;
-                return i;
+                return this.MemberwiseClone() as Item;
             }
         }
         /// <summary>

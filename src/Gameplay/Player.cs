@@ -56,7 +56,7 @@ namespace Squares.Gameplay
             : base(world)
         {
             this.isObstacle = true;
-            this.place = new SRectangle(0x708, 0x708, 20, 2 * 32 + 5);
+            this.place = new SRectangle(1800, 1800, 20, 2 * 32 + 5);
             this.place.BottomLeft = this.GetPos();
 
             this.walkSpeed = 3;
@@ -134,7 +134,7 @@ namespace Squares.Gameplay
             var levelLeft = grid.GetFloorLevel(grid.width / 2);
             var levelRight = grid.GetFloorLevel(grid.width / 2 + 1);
             var level = levelLeft > levelRight ? levelLeft : levelRight;
-            return new SVector((grid.width / 2 + 1) * grid.tileSize, (level + 0) * grid.tileSize);
+            return new SVector((grid.width / 2 + 1) * grid.tileSize, level * grid.tileSize);
         }
 
         /***** SAVE MENAGMENT *****/

@@ -128,7 +128,7 @@ namespace Squares.Gameplay
         /// <summary>
         /// Example: hp 50 of 200 gives 0.25.
         /// </summary>
-        public float hpFraction { get { return (float)hp / (float)material.hp; } }
+        public float hpFraction { get { return (float)hp / material.hp; } }
         /// <summary>
         /// Safe means strictly between -100 and 100.
         /// </summary>

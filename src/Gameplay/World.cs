@@ -354,8 +354,6 @@ namespace Squares.Gameplay
             //render target
             var t = Camera.CreateRenderTarget2D(g, grid.width * s, grid.height * s, 0, SurfaceFormat.Color);
             
-            var lu = grid.TileLeftUpper;
-            var rb = grid.TileRightBottom;
 
             var c = Camera;
             SVector cameraFocus = c.Focus;
@@ -375,8 +373,6 @@ namespace Squares.Gameplay
 
             //render tiles
             g.SetRenderTarget(null);
-            var t2 = r;
-
             g.SetRenderTarget(t);
             c.Begin();
             c.Draw(null, c.Viewport, Color.SkyBlue);
@@ -389,16 +385,14 @@ namespace Squares.Gameplay
                     var b = grid[i, j];
                     var m = b.material;
 
-                    var x = m.sourceRectangle;
-                    c.Draw(null, new SRectangle(i * s, j * s, s, s), x, b.colorBackground);
+                    c.Draw(null, new SRectangle(i * s, j * s, s, s), m.sourceRectangle, b.colorBackground);
 
-                    var y = m.sourceRectangle;
-                    c.Draw(m.texture, new SRectangle(i * s, j * s, s, s), y, m.textureColor);
+                    c.Draw(m.texture, new SRectangle(i * s, j * s, s, s), m.sourceRectangle, m.textureColor);
                 }
             }
 
             // The entity layer, rendered at full tile size, is scaled down onto the tile image.
-            c.Draw(t2, c.Viewport, Color.White);
+            c.Draw(r, c.Viewport, Color.White);
 
             //darkness
             for (int i = 0; i < grid.width; i++)

@@ -88,9 +88,8 @@ namespace Squares.Gui
             labelTile.Position = labelInventory.Place.BottomLeft + new SVector(0, 10);
 
             //hurt frame
-            var c = new DamageBloodBackground(this);
             // The player keeps this overlay so damage can show it; it is created once per HUD.
-            world.player.curtain = c;
+            world.player.curtain = new DamageBloodBackground(this);
 
 
             //crafter

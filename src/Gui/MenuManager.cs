@@ -14,7 +14,7 @@ namespace Squares.Gui
             // Full screen backgrond and position.
             this.Place = this.Camera.Viewport;
 
-            var worldManager = (this.Manager.Root.GetChild("World") as WorldManager);
+            var worldManager = this.Manager.Root.GetChild("World") as WorldManager;
             
             // New menu
             {

@@ -19,7 +19,7 @@ namespace Squares.Gui
                 var oldWorldHud = GetChild("World hud"); if (oldWorldHud != null) { oldWorldHud.Remove(); }
                 this.world = value;
                 if (value == null) { return; }
-                var hud = new PlayerHud(this, World);
+                new PlayerHud(this, World);
                 this.Manager.Root.ShowOneChild("World");
             }
         } 

@@ -26,8 +26,7 @@ namespace Squares.Save
             ConstructorInfo ci = Type.GetType(type).GetConstructor(new Type[] { typeof(World) });
             if (ci == null)
                 return;
-            object o = ci.Invoke(new object[] { world });
-            Entity e = o as Entity;
+            Entity e = ci.Invoke(new object[] { world }) as Entity;
             // Types that are not entities are dropped without being added.
             if (e == null)
             {

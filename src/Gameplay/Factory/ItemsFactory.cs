@@ -122,7 +122,7 @@ namespace Squares.Gameplay.Factory
 
         public Item Heater { get 
             {
-                ItemTool it = new ItemTool("Heater", 5, (Tile c) =>
+                return new ItemTool("Heater", 5, (Tile c) =>
                 {
                     // Tiles with very large heat capacity are left alone; heating stops being
                     // applied at 10000 degrees.
@@ -133,13 +133,12 @@ namespace Squares.Gameplay.Factory
                     }
                     return false;
                 }, textureItems, SourcePlace(0, 0), Color.Red);               
-                return it;
             } }
         public Item Cooler
         {
             get
             {
-                ItemTool it = new ItemTool("Cooler", 5, (Tile c) =>
+                return new ItemTool("Cooler", 5, (Tile c) =>
                 {
                     if (c.HeatCapacity > 1000) return false;
                     // Cooling stops being applied once the tile is at -1000 or below.
@@ -149,7 +148,6 @@ namespace Squares.Gameplay.Factory
                     }
                     return false;
                 }, textureItems, SourcePlace(1, 0), Color.Blue);
-                return it;
             }
         }
 
@@ -157,7 +155,7 @@ namespace Squares.Gameplay.Factory
         {
             get
             {
-                ItemTool t = new ItemTool("Waterfall", 5, (Tile c) =>
+                return new ItemTool("Waterfall", 5, (Tile c) =>
                 {
                     if (c.material.isObstacle) return false;
                     c.waterMass = 1f;
@@ -165,7 +163,6 @@ namespace Squares.Gameplay.Factory
                     c.grid.Water.AddWaterTile(c);                   
                     return false;
                 }, textureItems, SourcePlace(0, 0), Color.Blue);
-                return t;
             }
         }
 
@@ -173,14 +170,13 @@ namespace Squares.Gameplay.Factory
         {
             get
             {
-                ItemTool t = new ItemTool("Flints", 5, (Tile c) =>
+                return new ItemTool("Flints", 5, (Tile c) =>
                 {
                        Flammable f = c.material as Flammable;
                        // Sets the tile 100 above the material's ignition start so it catches fire.
                        if (f != null) c.HeatTemperature = f.ignitionStartHeat+100;
                        return false;
                 }, textureItems, SourcePlace(5, 0), Color.White);
-                return t;
             }
         }
 

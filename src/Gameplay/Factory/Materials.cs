@@ -309,7 +309,7 @@ namespace Squares.Gameplay.Factory
                 
             
             material.textureColor = new Color(100, 100, 100);
-            material.colorBackground = new Color(50, 50, 50); ;
+            material.colorBackground = new Color(50, 50, 50);
             material.name = "Stone";
             // CobbleStone must already be loaded, or Stone drops nothing.
             material.materialDig = CobbleStone;

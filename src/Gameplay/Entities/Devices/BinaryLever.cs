@@ -49,9 +49,9 @@ namespace Squares.Gameplay.Entities.Devices
             // The temperature is forced every update after base.Update, so heat exchange never
             // lets it drift from the set value.
             if (state == 0)
-                HeatTemperature = 1000* 1;
+                HeatTemperature = 1000;
             else
-                HeatTemperature = -1000*1;
+                HeatTemperature = -1000;
         }
 
         public override void Draw(Camera camera)

@@ -164,8 +164,7 @@ namespace Squares.Gameplay.Entities.Devices
 		{
 			// The sheet uses a 42-pixel grid: 40-pixel cells with a 1-pixel border on each side.
 			// Cell (3,1) starts at (127,43).
-			Rectangle r = new Rectangle(1 + (42) * x, 1 + (42) * y, 40, 40);
-			return r;
+			return new Rectangle(1 + 42 * x, 1 + 42 * y, 40, 40);
 		}
 		public override void Load(EntitySaveData save)
 		{

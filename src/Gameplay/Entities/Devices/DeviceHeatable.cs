@@ -57,8 +57,7 @@ namespace Squares.Gameplay.Entities.Devices
 				return null;
 			if (c.device == null)
 				return null;
-			Heatable h = c.device as Heatable;
-			return h;
+			return c.device as Heatable;
 		}
 		/// <summary>
 		/// Heatable in the Up of the Tile

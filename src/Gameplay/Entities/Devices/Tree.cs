@@ -25,7 +25,7 @@ namespace Squares.Gameplay.Entities.Devices
             sourceRectangle = Device.sourcePlace(6, 0);
             name = "Tree";
             color = Color.White;
-            Materials materials = (world.Game.Services.GetService(typeof(Materials)) as Materials);
+            Materials materials = world.Game.Services.GetService(typeof(Materials)) as Materials;
             Tree.Log = materials.Log;
             Tree.Leaves = materials.Leaves;
             Tree.LeavesT = materials.LeavesTransparent;
@@ -35,7 +35,7 @@ namespace Squares.Gameplay.Entities.Devices
             sourceRectangle = Device.sourcePlace(6, 0);
             name = "Tree";
             color = Color.White;
-            Materials materials = (game.Services.GetService(typeof(Materials)) as Materials);
+            Materials materials = game.Services.GetService(typeof(Materials)) as Materials;
             Tree.Log = materials.Log;
             Tree.Leaves = materials.Leaves;
             Tree.LeavesT = materials.LeavesTransparent;
@@ -43,7 +43,6 @@ namespace Squares.Gameplay.Entities.Devices
 
         public void Grow()
         {
-            Tile tile = this.tile;
             Grid grid = tile.grid;
 
             // The shape spans x-2..x+2 and y-6..y, so it grows only where all of that is on the
