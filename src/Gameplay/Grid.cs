@@ -620,11 +620,10 @@ namespace Squares.Gameplay
                             tileSize, tileSize);
 
                         // A tile with no water above it is the surface, so its fill is drawn from
-                        // the bottom, proportional to its mass. The factor 40 is a fixed pixel
-                        // count, not tileSize.
+                        // the bottom, proportional to its mass.
                         if (current.TileUp.waterMass < 0.05f)
                         {
-                            placeWater.Height = (int)(current.waterMass * 40f);
+                            placeWater.Height = (int)(current.waterMass * tileSize);
                             placeWater.Bottom = (j + 1) * tileSize;
                         }
 

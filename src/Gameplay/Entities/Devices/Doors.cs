@@ -38,8 +38,8 @@ namespace Squares.Gameplay.Entities.Devices
                 {
                     return false;
                 }
-                this.place.Y -= 40;
-                this.place.Height += 40;
+                this.place.Y -= this.world.tileSize;
+                this.place.Height += this.world.tileSize;
                 this.tile.TileUp.device = this;
                 return true;
             }

@@ -37,7 +37,7 @@ namespace Squares.Gameplay.Entities.Devices
 		{
 			// The table spans two tiles: it claims the right-hand neighbour so no other device can
 			// be placed there.
-			place.Width += 40;
+			place.Width += world.tileSize;
 			tile.TileRight.device = this;
 			return base.Unpack();
 		}

@@ -36,7 +36,7 @@ namespace Squares.Gameplay.Entities.Devices
             {
                 // Light appears to count down with brightness here, so lowering the value to 50 is
                 // the torch's effect.
-                if (tile.CurrentLight > 50) tile.CurrentLight = 50;
+                if (tile.CurrentLight > Strength) tile.CurrentLight = Strength;
             }
         }
 
